@@ -12,7 +12,7 @@ public class AdsManager: MonoBehaviour
 	private UnityEvent onCompleteVideo;
 	private UnityEvent onCloseInterstitial;
 	private bool isAppPause;
-	private bool isAdsEnabled;
+	private bool isAdsEnabled = true;
 	private bool isVideoClosed;
 	private bool isVideoReward;
 	private bool isInterstitialClosed;

@@ -148,6 +148,7 @@ public class CompanySplashManager : GameScene
 
         // Next scene is always the next build index, so the scene after the splash must stay right
         // after it in the build order.
+        PlayerPrefs.SetInt("app launch", PlayerPrefs.GetInt("app launch", 0) + 1);
         ScreenLoader.instance.MoveToScene(SceneManager.GetActiveScene().buildIndex + 1, 0, ScreenTransition.None);
     }
 
@@ -156,6 +157,7 @@ public class CompanySplashManager : GameScene
         // Skipping is allowed only once the "app launch" count has reached at least 1.
         if (PlayerPrefs.GetInt("app launch", 0) >= 1)
         {
+            PlayerPrefs.SetInt("app launch", PlayerPrefs.GetInt("app launch", 0) + 1);
             ScreenLoader.instance.MoveToScene(SceneManager.GetActiveScene().buildIndex + 1, 0, ScreenTransition.None);
 
             OneShotSound.instance.Play("FENVOLOR_Voice_8", 1f, 1f);

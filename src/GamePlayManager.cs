@@ -313,7 +313,7 @@ public class GamePlayManager : GameScene
             }
             else
             {
-                rect.sizeDelta = new Vector2(rect.sizeDelta.x, (hairCharacterDatas[i].length / 100) * rect.sizeDelta.y);
+                rect.sizeDelta = new Vector2(rect.sizeDelta.x, (hairCharacterDatas[i].length / 100f) * rect.sizeDelta.y);
             }
             Hair hair = allHairs[i].GetComponent<Hair>();
             hair.SetPivot();
@@ -1242,6 +1242,7 @@ public class GamePlayManager : GameScene
 
     public void Snapshot()
     {
+        PlayerPrefs.SetInt("finish game", PlayerPrefs.GetInt("finish game", 0) + 1);
         face.FreezeAndSmile();
         iTween.Stop(character);
         iTween.Stop(body);
