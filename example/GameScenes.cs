@@ -172,7 +172,7 @@ public static partial class GameSetup
         var scroll = strip.gameObject.AddComponent<ScrollRect>();
         scroll.content = content; scroll.viewport = strip.rectTransform; scroll.horizontal = true; scroll.vertical = false;
         var dots = Node("Dots", screen, 0, -H / 2 + 390, W, 40);
-        Add<GridLayoutGroup>(dots, "m_CellSize", new Vector2(24, 24), "m_Spacing", new Vector2(12, 0), "m_ConstraintCount", PanelCount);
+        Grid(dots, 24, 12, PanelCount);
         var snap = Add<SnapScrollRect>(strip.gameObject, "itemCount", PanelCount, "scrollBarPoint", dotPrefab, "scrollBarPointsGrid", dots.transform,
             "leftSoundEvent", "Swipe Left", "rightSoundEvent", "Swipe Right");
         strip.gameObject.AddComponent<ContentTouchManager>();

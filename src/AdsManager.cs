@@ -432,7 +432,6 @@ public class AdsManager: MonoBehaviour
 
 	public void HandleOnInterstitialClosed (object sender, System.EventArgs args)
 	{
-		RequestInterstitial ();
 		isInterstitialClosed = true;
 	}
 
