@@ -354,17 +354,18 @@ public class Hair : MonoBehaviour
             var parentTransform = transform.parent;
             var setAtSiblingIndex = false;
             // Scanning from the top, the regrown strand goes just above the first shaved strand or
-            // the first with a lower indexBeforeCut, keeping the pre-cut order.
+            // the first with a lower indexBeforeCut, keeping the pre-cut order. Taking it from below
+            // shifts that strand down one, so it then takes that strand's own index.
             for (int n = parentTransform.childCount - 1; n >= 0 && !setAtSiblingIndex; n--)
             {
                 if (parentTransform.GetChild(n).GetComponent<RectTransform>().sizeDelta.y == 0)
                 {
-                    transform.SetSiblingIndex(parentTransform.GetChild(n).GetSiblingIndex() + 1);
+                    transform.SetSiblingIndex(transform.GetSiblingIndex() <= n ? n : n + 1);
                     setAtSiblingIndex = true;
                 }
                 else if (parentTransform.GetChild(n).GetComponent<Hair>().indexBeforeCut < indexBeforeCut)
                 {
-                    transform.SetSiblingIndex(parentTransform.GetChild(n).GetSiblingIndex() + 1);
+                    transform.SetSiblingIndex(transform.GetSiblingIndex() <= n ? n : n + 1);
                     setAtSiblingIndex = true;
                 }
             }
