@@ -33,7 +33,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => systems.Count > 0 ? systems[systems.Count - 1] : null;
         GameObject m_Selected;
         public GameObject currentSelectedGameObject => m_Selected ? m_Selected : null;
-        public void SetSelectedGameObject(GameObject selected) => m_Selected = selected;
         void OnEnable() { systems.Remove(this); systems.Add(this); }
         void OnDisable() => systems.Remove(this);
 

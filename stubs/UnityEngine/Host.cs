@@ -417,7 +417,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(Realm realm) { this.realm = realm; }
         public int buildIndex => realm?.buildIndex ?? -1;
         public string name => realm?.name;
-        public bool isLoaded => realm != null && (realm == Host.activeScene || realm == Host.ddol);
         public GameObject[] GetRootGameObjects() => realm == null ? new GameObject[0] : realm.roots.Where(g => !g.destroyed).ToArray();
     }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public List<string> Triggers { get; } = new List<string>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         // Host: SetTrigger(trigger) then sends each event by SendMessage at its time while enabled.
         public void AddClip(string trigger, params (float time, string method, object arg)[] events)
         {
@@ -192,7 +191,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Report("log", message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Report("log", message?.ToString() ?? "Null");
         public static void LogError(object message) => Host.Report("error", message?.ToString() ?? "Null");
     }
 
@@ -290,7 +288,6 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         internal readonly List<Sprite> sprites = new List<Sprite>();
-        public int spriteCount => sprites.Count;
         public Sprite GetSprite(string name) =>
             sprites.FirstOrDefault(s => s.name == name) ?? sprites.FirstOrDefault(s => string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase));
     }

@@ -194,7 +194,6 @@ namespace UnityEngine
         internal override void EnabledChanged() => Host.BehaviourEnabledChanged(this);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time);
         public static void print(object message) => Debug.Log(message);
     }

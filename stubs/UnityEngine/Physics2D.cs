@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         static int ids;
         internal readonly int id = ++ids;
-        [SerializeField] bool m_IsTrigger;
         [SerializeField] Vector2 m_Offset;
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         internal virtual Vector2 HalfSize => Vector2.zero;
 

@@ -166,52 +166,29 @@ namespace UnityEngine
         }
     }
 
+    // Kept in a JSON file under Application.persistentDataPath, written on each change; the scripts keep only ints.
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> prefs;
+        static Dictionary<string, int> prefs;
         static string loadedFrom;
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
         internal static void Forget() { prefs = null; loadedFrom = null; }
 
-        static Dictionary<string, object> Prefs()
+        static Dictionary<string, int> Prefs()
         {
             if (prefs != null && loadedFrom == FilePath) return prefs;
-            prefs = new Dictionary<string, object>();
             loadedFrom = FilePath;
-            if (File.Exists(loadedFrom))
-                using (var doc = JsonDocument.Parse(File.ReadAllText(loadedFrom)))
-                    foreach (var p in doc.RootElement.EnumerateObject())
-                    {
-                        var v = p.Value.GetProperty("v");
-                        switch (p.Value.GetProperty("t").GetString())
-                        {
-                            case "int": prefs[p.Name] = v.GetInt32(); break;
-                            case "float": prefs[p.Name] = v.GetSingle(); break;
-                            default: prefs[p.Name] = v.GetString(); break;
-                        }
-                    }
+            prefs = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(loadedFrom)) : new Dictionary<string, int>();
             return prefs;
         }
-        public static void Save()
-        {
-            var d = Prefs();
-            Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
-            var json = JsonSerializer.Serialize(d.ToDictionary(kv => kv.Key,
-                kv => new Dictionary<string, object> { ["t"] = kv.Value is int ? "int" : kv.Value is float ? "float" : "string", ["v"] = kv.Value }));
-            File.WriteAllText(loadedFrom, json);
-        }
-        static T Get<T>(string key, T def) => Prefs().TryGetValue(key, out var v) && v is T t ? t : def;
-        static void Set(string key, object value) { Prefs()[key] = value; Save(); }
 
-        public static int GetInt(string key) => Get(key, 0);
-        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static bool HasKey(string key) => Prefs().ContainsKey(key);
-        public static void DeleteKey(string key) { Prefs().Remove(key); Save(); }
-        public static void DeleteAll() { Prefs().Clear(); Save(); }
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => Prefs().TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value)
+        {
+            Prefs()[key] = value;
+            Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(prefs));
+        }
     }
 }

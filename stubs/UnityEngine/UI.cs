@@ -64,7 +64,6 @@ namespace UnityEngine.Events
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
         public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke()
         {
             var runtime = calls.ToArray();   // the whole call list is fixed before the first call, as in Unity
@@ -79,7 +78,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0)
         {
             var runtime = calls.ToArray();
