@@ -25,8 +25,7 @@ namespace UnityEngine
             if (Directory.Exists(Root))
                 foreach (var f in Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
                 {
-                    var rel = Path.GetRelativePath(Root, f);
-                    var key = Key(Path.Combine(Path.GetDirectoryName(rel), Path.GetFileNameWithoutExtension(rel)));
+                    var key = KeyOf(f);
                     if (!files.TryGetValue(key, out var l)) files[key] = l = new List<string>();
                     l.Add(f);
                 }
