@@ -54,7 +54,9 @@ public class DragDropItem: Selectable, IBeginDragHandler, IDragHandler, IEndDrag
             } else {
                 gameObject.SetActive( false );
             }
-            thumbnailItem.Appear( );
+            if( thumbnailItem != null ) {
+                thumbnailItem.Appear( );
+            }
         }
     }
     private void OnTriggerStay2D( Collider2D collision ) {

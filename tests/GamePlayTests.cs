@@ -311,6 +311,8 @@ public class GamePlayTests : GameTest
         DragOut(swatch + "06", new Vector2(540, 700));   // dropped off the hair
         Assert.Equal("item_8_05_2", Get<Image>(hair).sprite.name);
         Assert.True(Shown(swatch + "06"));
+        DragOut(swatch + "03", new Vector2(950, 700));   // a returned swatch dropped off the hair returns again
+        Assert.True(Shown(swatch + "03"));
         NoErrors();
     }
 
@@ -389,6 +391,12 @@ public class GamePlayTests : GameTest
         Drag(new Vector2(300, 1000), off);
         Host.Step();
         Assert.Equal(children + 2, character.childCount);
+        NoErrors();
+        Relaunch();
+        Play(3);   // her own hat has no thumbnail to return
+        Drag(new Vector2(540, 1620), off);
+        Host.Step();
+        Assert.False(Find(C + "hat").activeSelf);
         NoErrors();
     }
 

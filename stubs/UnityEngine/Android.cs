@@ -64,9 +64,10 @@ namespace UnityEngine
     {
         public string Title, Message, Positive, Negative;
         internal AndroidJavaObject dialog;
-        // Presses a button: the proxy's onClick(dialog, which) as Android would call it (-1 positive, -2 negative).
+        // Presses a button, which closes the dialog: the proxy's onClick(dialog, which) as Android would call it (-1 positive, -2 negative).
         public void Press(bool positive)
         {
+            if (Host.Dialog == this) Host.Dialog = null;
             var proxy = positive ? dialog.positiveProxy : dialog.negativeProxy;
             var m = proxy?.GetType().GetMethod("onClick", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             try { m?.Invoke(proxy, new object[] { dialog, positive ? -1 : -2 }); }

@@ -174,6 +174,7 @@ namespace UnityEngine
         static void Deactivate(GameObject go)
         {
             if (!go.Live) return;
+            foreach (var col in go.components.OfType<Collider2D>().ToList()) Physics2D.Depart(col);
             foreach (var c in go.components.ToArray())
                 if (c is MonoBehaviour mb)
                 {
@@ -227,6 +228,7 @@ namespace UnityEngine
                     if (mb.onEnabled) { mb.onEnabled = false; Send(mb, "OnDisable"); }
                     if (mb.awoken) Send(mb, "OnDestroy");
                 }
+                if (c is Collider2D col) Physics2D.Depart(col);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }

@@ -11,6 +11,7 @@ namespace UnityEngine
         [SerializeField] Vector2 m_Offset;
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         internal virtual Vector2 HalfSize => Vector2.zero;
+        internal override void EnabledChanged() { if (!m_Enabled) Physics2D.Depart(this); }
 
         // World bounds: the box's corners through the transform, axis-aligned.
         internal Rect WorldBounds()
@@ -71,10 +72,19 @@ namespace UnityEngine
             foreach (var (a, b) in touching.Where(p => !now.Contains(p)).ToList()) { Send(a, "OnTriggerExit2D", b); Send(b, "OnTriggerExit2D", a); }
             touching = now;
         }
+        // A collider disabled, deactivated or destroyed while it touches another: both sides get the exit at once.
+        internal static void Depart(Collider2D c)
+        {
+            foreach (var (a, b) in touching.Where(p => p.a == c || p.b == c).ToList())
+            {
+                touching.Remove((a, b));
+                Send(a, "OnTriggerExit2D", b); Send(b, "OnTriggerExit2D", a);
+            }
+        }
         static void Send(Collider2D to, string message, Collider2D other)
         {
             var go = to.gameObject;
-            if (to.destroyed || !go.Live || !go.activeInHierarchy) return;
+            if (to.destroyed || !go.Live) return;
             foreach (var c in go.components.ToArray())
                 if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Host.Send(mb, message, other);
         }
