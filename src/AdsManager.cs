@@ -271,9 +271,9 @@ public class AdsManager: MonoBehaviour
 		}
 
 		if (currentScene) {
-			if (display) {
+			if (BannerView != null && display) {
 				BannerView.Show ();
-			} else {
+			} else if (BannerView != null) {
 				BannerView.Hide ();
 			}
 

@@ -53,16 +53,20 @@ public class AndroidDialog : MonoBehaviour
         AndroidJavaClass alert = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         Debug.Log("currentActivity");
         AndroidJavaObject currentActivity = alert.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject builder = new AndroidJavaObject("android/app/AlertDialog$Builder", currentActivity);
-        builder.Call<AndroidJavaObject>("setTitle", mTitle);
-        builder.Call<AndroidJavaObject>("setMessage", mMessage);
-        // Cancelable, so back or an outside tap closes it without quitting.
-        builder.Call<AndroidJavaObject>("setCancelable", true);
-        builder.Call<AndroidJavaObject>("setPositiveButton", mYes,
-            new PositiveButtonListner(this));
-        builder.Call<AndroidJavaObject>("setNegativeButton", mNo,
-            new NegativeButtonListner(this));
-        AndroidJavaObject action = builder.Call<AndroidJavaObject>("create");
-        action.Call("show");
+        // Built and shown on the UI thread, which has the looper that a dialog needs.
+        currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+        {
+            AndroidJavaObject builder = new AndroidJavaObject("android/app/AlertDialog$Builder", currentActivity);
+            builder.Call<AndroidJavaObject>("setTitle", mTitle);
+            builder.Call<AndroidJavaObject>("setMessage", mMessage);
+            // Cancelable, so back or an outside tap closes it without quitting.
+            builder.Call<AndroidJavaObject>("setCancelable", true);
+            builder.Call<AndroidJavaObject>("setPositiveButton", mYes,
+                new PositiveButtonListner(this));
+            builder.Call<AndroidJavaObject>("setNegativeButton", mNo,
+                new NegativeButtonListner(this));
+            AndroidJavaObject action = builder.Call<AndroidJavaObject>("create");
+            action.Call("show");
+        }));
     }
 }

@@ -54,7 +54,7 @@ public class DressBottom: ItemUser {
               "islocal" , true ) );
             // The previously used bottom is shown in the strip again, since the new one replaces
             // it.
-            if( lastUsedThumbnailItem ) {
+            if( lastUsedThumbnailItem && lastUsedThumbnailItem != thumbnailItem ) {
                 lastUsedThumbnailItem.Appear( );
             }
             lastUsedThumbnailItem = thumbnailItem;

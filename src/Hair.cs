@@ -308,6 +308,7 @@ public class Hair : MonoBehaviour
     void UpdateHairLength(Vector2 hairSize)
     {
         rectTransform.sizeDelta = hairSize;
+        SetPivot();
     }
 
     //Shaved the Hair is just basically like cut hair but cut the hair all the way to the bottom
@@ -335,12 +336,14 @@ public class Hair : MonoBehaviour
         if (bristleImage.gameObject.activeSelf)
         {
             bristleImage.gameObject.SetActive(false);
-            growRotation = rectTransform.rotation;
             return true;
         }
         if (rectTransform.sizeDelta.y == 0f) { return false; }
         rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, 0f);
         RemoveBubbles();
+        // As in ShaveHair, the rotation is stored for GrowHair and the shaved strand sits upright.
+        growRotation = rectTransform.rotation;
+        rectTransform.rotation = Quaternion.identity;
         transform.SetAsFirstSibling();
         return true;
     }

@@ -67,9 +67,10 @@ public class SnapScrollRect : MonoBehaviour
         // t is the offset from the current panel in panel units; at 0.5 or less the view snaps
         // back.
         float t = ScrollValue / step - CurrentIndex;
+        float velocity = scrollRect.horizontal ? scrollRect.velocity.x : scrollRect.velocity.y;
         // Below 100 units/s the nearest panel wins; faster flings move one panel in the swipe
         // direction.
-        if (Mathf.Abs(scrollRect.velocity.x) < 100f)
+        if (Mathf.Abs(velocity) < 100f)
         {
             if (Mathf.Abs(t) <= 0.5f)
             {
@@ -79,17 +80,17 @@ public class SnapScrollRect : MonoBehaviour
             {
                 if (t < 0)
                 {
-                    nearPoint = Mathf.FloorToInt(ScrollValue / step);
+                    nearPoint = Mathf.RoundToInt(ScrollValue / step);
                 }
                 else
                 {
-                    nearPoint = Mathf.CeilToInt(ScrollValue / step);
+                    nearPoint = Mathf.RoundToInt(ScrollValue / step);
                 }
             }
         }
         else
         {
-            if (scrollRect.velocity.x < 0)
+            if (velocity < 0)
             {
                 nearPoint = CurrentIndex + 1;
             }

@@ -164,25 +164,29 @@ public class SnapshotManager : GameScene
         ss.Apply();
         // Tick count gives each snapshot a distinct file name.
         string filename = DateTime.Now.Ticks.ToString();
+        bool saved = false;
         try
         {
             NativeGallery.SaveImageToGallery(ss, Application.productName, filename);
+            saved = true;
         }
         catch (Exception exception)
         {
             Debug.LogError("NativeGallery Fail: " + exception.Message);
+            yield break;
         }
         finally
         {
-            // Runs even when saving throws: the texture is freed and the buttons return, but the
-            // snapshot button stays disabled so only one picture is taken.
+            // Runs even when saving throws: the texture is freed and the buttons return. Once the
+            // picture is saved the snapshot button stays disabled so only one picture is taken; a
+            // failed save shows no success and can be tried again.
             Destroy(ss);
             if (rateUsButton != null)
             {
                 rateUsButton.SetActive(true);
             }
             snapshotButton.SetActive(true);
-            snapshotButton.GetComponent<Button>().interactable = false;
+            snapshotButton.GetComponent<Button>().interactable = !saved;
             playAginButton.SetActive(true);
             moreGamesButton.gameObject.SetActive(true);
         }

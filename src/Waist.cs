@@ -59,9 +59,8 @@ public class Waist : ItemUser
             // used for necklaces and wings.
             iTween.MoveTo(waist.gameObject, iTween.Hash("position", localPosition, "time", snapTime, "islocal", true));
 
-            // Any previous waist thumbnail is restored, with no check for the same item or an
-            // image already showing.
-            if (lastUsedThumbnailItem)
+            // A previous waist thumbnail is restored unless it is this same item, still worn.
+            if (lastUsedThumbnailItem && lastUsedThumbnailItem != thumbnailItem)
             {
                 lastUsedThumbnailItem.Appear();
             }

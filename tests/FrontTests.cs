@@ -210,6 +210,21 @@ public class FrontTests : GameTest
         Host.Wait(1.5f);
         Assert.Equal(2, SceneNow);
         NoErrors();
+
+        Relaunch();   // the gallery can't be written: no success, and the button stays for another try
+        Directory.Delete(Path.Combine(dataPath, "Hair Salon"), true);
+        File.WriteAllText(Path.Combine(dataPath, "Hair Salon"), "");
+        Host.Start(4);
+        Host.Wait(1);
+        Tap("Canvas/Screen/Camera");
+        Host.Wait(2);
+        Tap("WindowManager/MoreGames/Close");   // the second visit's popup
+        Host.Step();
+        Tap("Canvas/Screen/SnapshotButtonHolder/SnapshotButton");
+        Host.Wait(1);
+        Assert.Equal(0, Sounds("Success"));
+        Assert.True(Get<Button>("Canvas/Screen/SnapshotButtonHolder/SnapshotButton").interactable);
+        Near(1, Scale("Canvas/Screen/SnapshotButtonHolder").x);
     }
 
     [Fact]

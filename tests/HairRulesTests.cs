@@ -182,6 +182,8 @@ public class HairRulesTests : GameTest
     [InlineData(0, 0.6f, 0, 1)]      // slow, past half: the next
     [InlineData(3, -0.6f, 0, 2)]
     [InlineData(3, -0.4f, 0, 3)]
+    [InlineData(3, 1.2f, 0, 4)]      // slow, past one panel: still the nearest
+    [InlineData(3, -1.2f, 0, 2)]
     [InlineData(3, 0.2f, -500, 4)]   // flung left: the next, however short
     [InlineData(3, -0.2f, 500, 2)]
     [InlineData(0, 0, 500, 0)]       // no panel before the first

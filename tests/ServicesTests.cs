@@ -167,6 +167,8 @@ public class ServicesTests : GameTest
         Host.Wait(1);
         Assert.DoesNotContain(Host.Lines, l => l.StartsWith("ad:"));
         Assert.Equal(860, Find(parents).transform.localPosition.y, 1);
+        AdsManager.instance.SyncBannerViewDebug();   // no banner was made: the layout stays without one
+        Assert.Equal(860, Find(parents).transform.localPosition.y, 1);
         NoErrors();
     }
 

@@ -4,8 +4,11 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    public delegate void AndroidJavaRunnable();
+
     public class AndroidJavaObject
     {
+        static bool onUiThread;                     // the player's own thread has no looper, the UI thread has
         internal readonly string className;
         internal string package;                    // an intent's package
         internal string title, message, positive, negative;
@@ -32,7 +35,12 @@ namespace UnityEngine
                 case "android.app.AlertDialog$Builder.setCancelable": r = this; break;
                 case "android.app.AlertDialog$Builder.setPositiveButton": positive = Arg(0); positiveProxy = args.ElementAtOrDefault(1) as AndroidJavaProxy; r = this; break;
                 case "android.app.AlertDialog$Builder.setNegativeButton": negative = Arg(0); negativeProxy = args.ElementAtOrDefault(1) as AndroidJavaProxy; r = this; break;
+                case "android.app.Activity.runOnUiThread":
+                    onUiThread = true;
+                    try { (args[0] as AndroidJavaRunnable)?.Invoke(); } finally { onUiThread = false; }
+                    break;
                 case "android.app.AlertDialog$Builder.create":
+                    if (!onUiThread) throw new System.Exception("java.lang.RuntimeException: Can't create handler inside thread that has not called Looper.prepare()");
                     r = new AndroidJavaObject("android.app.AlertDialog") { title = title, message = message, positive = positive, negative = negative, positiveProxy = positiveProxy, negativeProxy = negativeProxy };
                     break;
                 case "android.app.AlertDialog.show":
