@@ -78,14 +78,7 @@ public class SnapScrollRect : MonoBehaviour
             }
             else
             {
-                if (t < 0)
-                {
-                    nearPoint = Mathf.RoundToInt(ScrollValue / step);
-                }
-                else
-                {
-                    nearPoint = Mathf.RoundToInt(ScrollValue / step);
-                }
+                nearPoint = Mathf.RoundToInt(ScrollValue / step);
             }
         }
         else
