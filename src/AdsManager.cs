@@ -271,10 +271,14 @@ public class AdsManager: MonoBehaviour
 		}
 
 		if (currentScene) {
-			if (BannerView != null && display) {
-				BannerView.Show ();
-			} else if (BannerView != null) {
-				BannerView.Hide ();
+			if (display) {
+				if (BannerView != null) {
+					BannerView.Show ();
+				}
+			} else {
+				if (BannerView != null) {
+					BannerView.Hide ();
+				}
 			}
 
 			currentScene.PrepareForBannerView (display);
