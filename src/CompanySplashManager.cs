@@ -35,9 +35,9 @@ public class CompanySplashManager : GameScene
     private const string CAT_JUMP = "cat_jump";
     private const string CAT_PEAKS = "cat_peaks";
     /// <summary>
-    /// Despite the name, this is seconds per frame: 0.05 s gives 20 frames a second.
+    /// 0.05 s a frame gives 20 frames a second.
     /// </summary>
-    private const float FRAMES_PER_SECONDES = 0.05f;
+    private const float SECONDS_PER_FRAME = 0.05f;
 
     // Use this for initialization
     void Awake()
@@ -69,7 +69,7 @@ public class CompanySplashManager : GameScene
             catImage.sprite = cateAtlas.GetSprite(CAT_PEAKING + i.ToString("0000"));
             catImage.SetNativeSize();
 
-            yield return new WaitForSeconds(FRAMES_PER_SECONDES);
+            yield return new WaitForSeconds(SECONDS_PER_FRAME);
         }
 
         OneShotSound.instance.Play("04_Leap", 1f, 1f);
@@ -77,7 +77,7 @@ public class CompanySplashManager : GameScene
         // One frame of the first peeking image sits between peeking and jumping.
         catImage.sprite = cateAtlas.GetSprite(CAT_PEAKING + 1.ToString("0000"));
         catImage.SetNativeSize();
-        yield return new WaitForSeconds(FRAMES_PER_SECONDES);
+        yield return new WaitForSeconds(SECONDS_PER_FRAME);
         catImage.sprite = cateAtlas.GetSprite(CAT_JUMP + 1.ToString("0000"));
         RectTransform catRectTransform = catImage.GetComponent<RectTransform>();
         // The pivot is centred and the position shifted by half the width plus 102 so the jump
@@ -91,10 +91,10 @@ public class CompanySplashManager : GameScene
             catImage.sprite = cateAtlas.GetSprite(CAT_JUMP + i.ToString("0000"));
             catImage.SetNativeSize();
 
-            yield return new WaitForSeconds(FRAMES_PER_SECONDES);
+            yield return new WaitForSeconds(SECONDS_PER_FRAME);
         }
-        catImage.sprite = catImage.sprite = cateAtlas.GetSprite(CAT_PEAKING + 1.ToString("0000"));
-        yield return new WaitForSeconds(FRAMES_PER_SECONDES);
+        catImage.sprite = cateAtlas.GetSprite(CAT_PEAKING + 1.ToString("0000"));
+        yield return new WaitForSeconds(SECONDS_PER_FRAME);
         // Centre anchors and a fixed offset put the cat where the peeks sequence expects it,
         // regardless of where the jump ended.
         catRectTransform.anchorMax = new Vector2(0.5f, 0.5f);
@@ -141,7 +141,7 @@ public class CompanySplashManager : GameScene
 			catImage.sprite = cateAtlas.GetSprite (CAT_PEAKS + i.ToString ("0000"));
             catImage.SetNativeSize();
 
-            yield return new WaitForSeconds(FRAMES_PER_SECONDES);
+            yield return new WaitForSeconds(SECONDS_PER_FRAME);
         }
 
         yield return new WaitForSeconds(0.9f);
