@@ -50,9 +50,9 @@ public class AndroidDialog : MonoBehaviour
     public void ShowDialog()
     {
         Debug.Log("com.unity3d.player.UnityPlayer");
-        AndroidJavaClass alert = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         Debug.Log("currentActivity");
-        AndroidJavaObject currentActivity = alert.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         // Built and shown on the UI thread, which has the looper that a dialog needs.
         currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
         {
@@ -65,8 +65,8 @@ public class AndroidDialog : MonoBehaviour
                 new PositiveButtonListner(this));
             builder.Call<AndroidJavaObject>("setNegativeButton", mNo,
                 new NegativeButtonListner(this));
-            AndroidJavaObject action = builder.Call<AndroidJavaObject>("create");
-            action.Call("show");
+            AndroidJavaObject dialog = builder.Call<AndroidJavaObject>("create");
+            dialog.Call("show");
         }));
     }
 }

@@ -71,15 +71,15 @@ public class Face : MonoBehaviour
 
     private void Surprised(int i)
     {
-        var obj = animationData.animations.surprised;
-        SetFaceSprite(obj.frames[i]);
+        var animation = animationData.animations.surprised;
+        SetFaceSprite(animation.frames[i]);
         var eyebrow = animationData.animations.eyebrows;
         SetEyebrowsSprite(eyebrow.frames[i]);
     }
 
     private void HairDry(int i)
     {
-        var obj = animationData.animations.hairDry;
+        var animation = animationData.animations.hairDry;
         // Frame 2 hides the pupils and eye whites, likely for a closed-eye frame; every other
         // frame shows them again.
         if (i == 2)
@@ -90,12 +90,12 @@ public class Face : MonoBehaviour
         {
             headBack_white.enabled = pupils.enabled = true;
         }
-        SetFaceSprite(obj.frames[i]);
+        SetFaceSprite(animation.frames[i]);
     }
 
     private void Relaxing(int i)
     {
-        var obj = animationData.animations.relaxing;
+        var animation = animationData.animations.relaxing;
         if (i == 2)
         {
             headBack_white.enabled = pupils.enabled = false;
@@ -104,18 +104,18 @@ public class Face : MonoBehaviour
         {
             headBack_white.enabled = pupils.enabled = true;
         }
-        SetFaceSprite(obj.frames[i]);
+        SetFaceSprite(animation.frames[i]);
     }
 
     private void Blink(int i)
     {
-        var obj = animationData.animations.blink;
-        SetFaceSprite(obj.frames[i]);
+        var animation = animationData.animations.blink;
+        SetFaceSprite(animation.frames[i]);
     }
 
     private void Happy(int i)
     {
-        var obj = animationData.animations.happy;
+        var animation = animationData.animations.happy;
         if (i == 2)
         {
             headBack_white.enabled = pupils.enabled = false;
@@ -124,7 +124,7 @@ public class Face : MonoBehaviour
         {
             headBack_white.enabled = pupils.enabled = true;
         }
-        SetFaceSprite(obj.frames[i]);
+        SetFaceSprite(animation.frames[i]);
     }
 
     /// <summary>

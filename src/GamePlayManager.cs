@@ -1150,12 +1150,12 @@ public class GamePlayManager : GameScene
                 {
                     continue;
                 }
-                float angleAngle = WrapAngle(allHairs[i].transform.eulerAngles.z);
-                float angleBngle = WrapAngle(allHairs[j].transform.eulerAngles.z);
+                float angleA = WrapAngle(allHairs[i].transform.eulerAngles.z);
+                float angleB = WrapAngle(allHairs[j].transform.eulerAngles.z);
 
                 // Both strands hang roughly downward (within 45 degrees of upright), so the one
                 // positioned lower on screen must have the higher sibling index and draw in front.
-                if ((Mathf.Abs(angleAngle) <= 45 && Mathf.Abs(angleBngle) <= 45))
+                if ((Mathf.Abs(angleA) <= 45 && Mathf.Abs(angleB) <= 45))
                 {
                     if (allHairs[i].transform.position.y < allHairs[j].transform.position.y && allHairs[i].transform.GetSiblingIndex() < allHairs[j].transform.GetSiblingIndex())
                     {
@@ -1166,7 +1166,7 @@ public class GamePlayManager : GameScene
                         SwitchSiblingIndex(allHairs[i].transform, allHairs[j].transform);
                     }
                 }
-                else if (angleAngle > 45 && angleAngle < 135 && angleBngle > 45 && angleBngle < 135)
+                else if (angleA > 45 && angleA < 135 && angleB > 45 && angleB < 135)
                 {
                     if (allHairs[i].transform.position.x > allHairs[j].transform.position.x && allHairs[i].transform.GetSiblingIndex() < allHairs[j].transform.GetSiblingIndex())
                     {
@@ -1177,7 +1177,7 @@ public class GamePlayManager : GameScene
                         SwitchSiblingIndex(allHairs[i].transform, allHairs[j].transform);
                     }
                 }
-                else if (angleAngle < -45 && angleAngle > -135 && angleBngle < -45 && angleBngle > -135)
+                else if (angleA < -45 && angleA > -135 && angleB < -45 && angleB > -135)
                 {
                     if (allHairs[i].transform.position.x < allHairs[j].transform.position.x && allHairs[i].transform.GetSiblingIndex() < allHairs[j].transform.GetSiblingIndex())
                     {
@@ -1188,7 +1188,7 @@ public class GamePlayManager : GameScene
                         SwitchSiblingIndex(allHairs[i].transform, allHairs[j].transform);
                     }
                 }
-                else if (Mathf.Abs(angleAngle) >= 135 && Mathf.Abs(angleBngle) >= 135)
+                else if (Mathf.Abs(angleA) >= 135 && Mathf.Abs(angleB) >= 135)
                 {
                     if (allHairs[i].transform.position.y > allHairs[j].transform.position.y && allHairs[i].transform.GetSiblingIndex() < allHairs[j].transform.GetSiblingIndex())
                     {

@@ -423,14 +423,14 @@ public class Hair : MonoBehaviour
 
         //spawning animation
         iTween.ColorFrom(clone, new Color(1, 1, 1, 0), .2f);
-        var rect = clone.GetComponent<Image>();
-        var worldPosition = rect.rectTransform.localPosition;
+        var bubbleImage = clone.GetComponent<Image>();
+        var localPosition = bubbleImage.rectTransform.localPosition;
         // Anchors the bubble at its relative height along the strand so it follows resizes; its
         // position is restored after the anchor moves.
-        var heightDiff = rect.rectTransform.localPosition.y / rectTransform.rect.height;
-        rect.rectTransform.anchorMax = rect.rectTransform.anchorMin = new Vector2(0.5f, heightDiff);
-        rect.rectTransform.sizeDelta = bubbleSizes[UnityEngine.Random.Range(0, 3)];
-        rect.rectTransform.localPosition = worldPosition;
+        var heightDiff = bubbleImage.rectTransform.localPosition.y / rectTransform.rect.height;
+        bubbleImage.rectTransform.anchorMax = bubbleImage.rectTransform.anchorMin = new Vector2(0.5f, heightDiff);
+        bubbleImage.rectTransform.sizeDelta = bubbleSizes[UnityEngine.Random.Range(0, 3)];
+        bubbleImage.rectTransform.localPosition = localPosition;
         bubbleClones.Enqueue(clone);
 
         // At twelve bubbles the oldest is destroyed after one second, capping the queue at eleven.
@@ -477,9 +477,9 @@ public class Hair : MonoBehaviour
     // set pivot to have a better view when dryer to the max height
     public void SetPivot()
     {
-        var extraPivot = MAX_HAIR_HEIGHT - MIN_HAIR_HEIGHT;
+        var heightRange = MAX_HAIR_HEIGHT - MIN_HAIR_HEIGHT;
         // Pivot goes linearly from 0.1 at height 60 to 0.05 at 295, e.g. height 177.5 gives 0.075.
-        var calculatedPivot = (MAX_Y_PIVOT - (MIN_Y_PIVOT / extraPivot) * (rectTransform.sizeDelta.y - MIN_HAIR_HEIGHT));
+        var calculatedPivot = (MAX_Y_PIVOT - (MIN_Y_PIVOT / heightRange) * (rectTransform.sizeDelta.y - MIN_HAIR_HEIGHT));
         rectTransform.pivot = new Vector2(rectTransform.pivot.x, calculatedPivot);
     }
 }

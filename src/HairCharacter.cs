@@ -27,9 +27,9 @@ public class HairCharacter {
 			// Expects text like "{x, y}": braces become spaces, then each part parses with the
 			// invariant culture so a comma locale does not break the decimal point. Fewer than two
 			// numbers throws.
-			var position2 = position.Replace('{',' ').Replace('}',' ').Split(',').Select( num => float.Parse(num.Trim(), CultureInfo.InvariantCulture)).ToArray();
+			var coordinates = position.Replace('{',' ').Replace('}',' ').Split(',').Select( num => float.Parse(num.Trim(), CultureInfo.InvariantCulture)).ToArray();
 			// Stored coordinates are doubled, so "{1.5, 2}" gives (3, 4).
-			return new Vector2 (position2[0]*2f,position2[1]*2f);
+			return new Vector2 (coordinates[0]*2f,coordinates[1]*2f);
 		}
 	}
 	

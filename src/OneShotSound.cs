@@ -46,24 +46,24 @@ public class OneShotSound : MonoBehaviour
 
     void Start()
     {
-        AudioClip[] list = Resources.LoadAll<AudioClip>("CompanySound");
-        AudioClip[] list_ = Resources.LoadAll<AudioClip>("Sound");
+        AudioClip[] companySounds = Resources.LoadAll<AudioClip>("CompanySound");
+        AudioClip[] sounds = Resources.LoadAll<AudioClip>("Sound");
         // BackgroundMusic.instance must already be set when this runs. Clips in "Sound" that share
         // a name with a background music entry are skipped.
-        oneShotSounds = new Dictionary<string, AudioClip>(list.Length + list_.Length - BackgroundMusic.instance.bgMusic.Count);
-        for (int i = 0; i < list_.Length; i++)
+        oneShotSounds = new Dictionary<string, AudioClip>(companySounds.Length + sounds.Length - BackgroundMusic.instance.bgMusic.Count);
+        for (int i = 0; i < sounds.Length; i++)
         {
-            if (BackgroundMusic.instance.bgMusic.ContainsKey(list_[i].name) == false) {
+            if (BackgroundMusic.instance.bgMusic.ContainsKey(sounds[i].name) == false) {
 
-                oneShotSounds.Add(list_[i].name, list_[i]);
+                oneShotSounds.Add(sounds[i].name, sounds[i]);
             }
            
         }
-        for (int i = 0; i < list.Length; i++)
+        for (int i = 0; i < companySounds.Length; i++)
         {
             // CompanySound clips are added without a check, so Add throws if one shares a name
             // with a clip already taken from "Sound".
-            oneShotSounds.Add(list[i].name, list[i]);
+            oneShotSounds.Add(companySounds[i].name, companySounds[i]);
         }
     }
 
