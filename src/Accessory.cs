@@ -44,7 +44,7 @@ public class Accessory: ItemUser {
             OneShotSound.instance.Play( useSoundsNames[useSoundsNames.Length == 1? 0: Random.Range( 0 , useSoundsNames.Length )] , 1f , 1f );
             // The copy is parented to the character so it stays there after this drag object is
             // released.
-            var newItem = (GameObject)Instantiate( gameObject , transform.position , transform.rotation , GamePlayManager.instance.character.transform );
+            var newItem = Instantiate( gameObject , transform.position , transform.rotation , GamePlayManager.instance.character.transform );
             newItem.transform.localScale = Vector3.one;
             // The copy must not behave as a fresh drag-out, so its Accessory component is removed
             // and replaced by a DragDropItem.
