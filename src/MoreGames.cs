@@ -42,7 +42,7 @@ public class MoreGames : Window
             BannerHeight = scrollContent.GetChild(1).GetChild(0).GetComponent<RectTransform>().rect.height;
         // Height needed is a 30-unit top margin, the top banner, then per banner its height plus
         // 30 spacing; e.g. 2 banners of 130 under a 260 top banner gives 30+260+2*160 = 610.
-        float scrollContentHeight = 30 + topBannerHeight + (bannerCount * (BannerHeight + 30));
+        float scrollContentHeight = WideBanner.BANNER_SPACE + topBannerHeight + (bannerCount * (BannerHeight + WideBanner.BANNER_SPACE));
         float defaultHeight = scrollContent.rect.height;
 
         // Only the excess over the content's current height is used as the new height.
